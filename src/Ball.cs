@@ -43,8 +43,8 @@ public class Ball : MonoBehaviour {
             pointAmountInfo.text = ""+countHitBricks;
 
             // The 0.1 second delay lets this contact resolve before the brick disappears; the
-            // count is already raised, so a second contact with the same brick in that window
-            // counts twice.
+            // brick loses its tag now, so a second contact with it in that window is not counted.
+            collision.gameObject.tag = "Untagged";
             Destroy(collision.gameObject, 0.1f);
 
             if(countHitBricks == 50){
