@@ -114,7 +114,7 @@ namespace UnityEngine {
         public static void Frame(float seconds){
             Time.deltaTime = seconds;
             Time.time += seconds;
-            var scripts = scene.Where(g => g.activeSelf).SelectMany(g => g.components).ToList();
+            var scripts = scene.Where(g => g.activeSelf).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             scripts.Where(started.Add).ToList().ForEach(s => Call(s, "Start"));
             scripts.ForEach(s => Call(s, "Update"));
             var due = pending.Where(p => p.time <= Time.time).ToList();
