@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public static class Example {
-    // The Unity scene, built anew.
     public static Ball Scene(){
         Engine.NewScene();
         var player = new GameObject("Player") { tag = "Player", transform = { position = new Vector3(0, -3.975f, 0) } }.AddComponent<Player>();
@@ -13,8 +12,7 @@ public static class Example {
         ball.gameObject.AddComponent<Rigidbody2D>();
         player.ball = ball.gameObject;
         ball.player = player;
-        ball.brick = player.brick = new GameObject("Brick") { tag = "Brick" };
-        ball.brick.SetActive(false);
+        ball.brick = player.brick = new GameObject("Brick") { tag = "Brick", activeSelf = false };
         new GameObject("Wall") { tag = "Environment" };
         new GameObject("DangerZone") { tag = "DangerZone" };
         foreach (var field in typeof(Ball).GetFields()){
@@ -30,7 +28,6 @@ public static class Example {
         return ball;
     }
 
-    // Plays one typed line as a frame.
     public static void Play(Ball ball, string input){
         string[] line = input.Trim().Split();
         float seconds = 0.1f;

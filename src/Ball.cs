@@ -138,6 +138,7 @@ public class Ball : MonoBehaviour {
 
         bestTimeInfo.text = string.Format("Bestzeit: {0:0.0} sec", bestTime);
 
+        CancelInvoke();
         player.ballOnTheRoad = false;
         // Resetting to 0 makes the next launch record a fresh start time.
         player.gameStartTime = 0;

@@ -52,12 +52,12 @@ namespace UnityEngine {
     public class Transform : Component { public Vector3 position; }
 
     public class MonoBehaviour : Component {
-        public void Invoke(string methodName, float time) => Engine.Later(time, () => Engine.Call(this, methodName));
+        public void Invoke(string methodName, float time) => Engine.Later(time, (Action)Delegate.CreateDelegate(typeof(Action), this, methodName));
+        public void CancelInvoke() => Engine.pending.RemoveAll(p => p.action.Target == this);
     }
 
     public class Rigidbody2D : Component {
         public Vector2 velocity;
-        // One fixed step of 0.02 s on a mass of 1.
         public void AddForce(Vector2 force) => velocity = new(velocity.x + force.x * 0.02f, velocity.y + force.y * 0.02f);
     }
 
@@ -103,7 +103,7 @@ namespace UnityEngine {
 
     public static class Engine {
         public static readonly List<GameObject> scene = new();
-        private static List<(float time, Action action)> pending = new();
+        internal static List<(float time, Action action)> pending = new();
         private static HashSet<Component> started = new();
 
         public static void NewScene(){

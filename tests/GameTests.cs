@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// One class: the tests share the static scene.
 public class GameTests {
     private readonly StringWriter sounds = new();
     private readonly Ball ball;
@@ -115,6 +114,8 @@ public class GameTests {
         Assert.Equal("Zeit: 0,0 sec Drücke", ball.timeInfo.text + " " + player.manual.text[..6]);
         Assert.Equal(50, GameObject.FindGameObjectsWithTag("Brick").Length);
         Assert.True(player.transform.position.x == 0 && !player.ballOnTheRoad && player.gameStartTime == 0);
+        Play("up", "left", "wait 2");
+        Assert.Equal(-1, player.transform.position.x);
     }
 
     [Fact]
